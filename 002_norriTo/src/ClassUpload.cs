@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Threading.Tasks;
+
+namespace norriTo
+{
+    public class ClassUpload
+    {
+        // Class to upload files to the server.
+
+        // Private objects.
+        ClassUtils _utils = new ClassUtils();
+
+        /// <summary>
+        /// Posts the file as the part "contentFile" plus the fields "FileName" and "UID"; always
+        /// returns true, whatever the server answers.
+        /// </summary>
+        public async Task<bool> UploadFileToServer(string strUrl, string strFileName, string strUID, Stream _uploadContent)
+        {
+            // Send the file as multipart form data.
+            MultipartFormDataContent _content = new MultipartFormDataContent();
+
+            StreamContent _fileContent = new StreamContent(_uploadContent);
+            _fileContent.Headers.ContentDisposition = ContentDispositionHeaderValue.Parse("form-data");
+            _fileContent.Headers.ContentDisposition.Parameters.Add(new NameValueHeaderValue("name", "contentFile"));
+            _fileContent.Headers.ContentDisposition.Parameters.Add(new NameValueHeaderValue("filename", "\"" + strFileName + "\""));
+            _content.Add(_fileContent, "contentFile", strFileName);
+
+            HttpClient _client = new HttpClient();
+            // Length needs a seekable stream; the response limit becomes twice the upload size,
+            // e.g. 1000 bytes allows a 2000-byte reply.
+            long _length = _uploadContent.Length;
+            _utils.HandleLogMsg("ClassUpload:Stream Length <" + _length + "> " + (2L * _length), enuErrMsgType.Info);
+            // A zero-length upload sets the limit to zero, which HttpClient rejects.
+            _client.MaxResponseContentBufferSize = 2L * _length;
+            _utils.HandleLogMsg("ClassUpload:MaxResponseContentBufferSize is now :" + _client.MaxResponseContentBufferSize, enuErrMsgType.Info);
+
+            _content.Add(new StringContent(strFileName), "FileName");
+            _content.Add(new StringContent(strUID), "UID");
+
+            HttpResponseMessage _response = await _client.PostAsync(strUrl, _content);
+            string _responseText = await _response.Content.ReadAsStringAsync();
+            _utils.HandleLogMsg("ClassUpload:HttpResponseMessage <" + _responseText + ">", enuErrMsgType.Info);
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace norriTo
+{
+    /// <summary>
+    /// Color of a chat bubble; BubbleType says whether a message is local or remote.
+    /// </summary>
+    public enum BubbleColorLocal
+    {
+        Green,
+        Pink,
+    }
+
+    public enum BubbleType
+    {
+        Local,
+        Remote
+    }
+}
