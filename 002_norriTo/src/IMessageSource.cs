@@ -5,7 +5,7 @@ namespace norriTo
     /// </summary>
     public enum BubbleColorLocal
     {
-        Green,
+        Mint,
         Pink,
     }
 

@@ -85,7 +85,7 @@ namespace norriTo
 		}
 
 		public void Button_Clicked(object sender, EventArgs e) {
-			Application.Current.MainPage = new PageLessonsOld("");
+			Application.Current.MainPage = new PageLessonOverview("");
 		}
 
 		public async void Button_RequestPostCommand(object sender , EventArgs e) {

@@ -1,0 +1,69 @@
+using Android.App;
+using Microsoft.AspNetCore.Builder;
+using norriTo;
+using norriTo.Droid;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+// The app keeps static state, so its tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace norriTo.Tests
+{
+    /// <summary>
+    /// The launcher's path for tests: a fresh stubs/Server on a free port of 127.0.0.1, a fresh device
+    /// folder, then MainActivity started with the screen's commands; later commands go to the screen.
+    /// </summary>
+    public static class Phone
+    {
+        private static WebApplication server;
+
+        public static string Url { get; private set; }
+
+        public static string Start(params string[] commands)
+        {
+            server?.StopAsync().Wait();
+            server = StubServer.Start("--urls", "http://127.0.0.1:0");
+            Url = server.Urls.First();
+            Environment.SetEnvironmentVariable("DEVICE_DATA_DIR", Directory.CreateTempSubdirectory("device").FullName);
+            return Restart(commands);
+        }
+
+        /// <summary>The app started again on the same device and server.</summary>
+        public static string Restart(params string[] commands)
+        {
+            ClassGlobal.ServerInfo.strUrl = new Uri(Url).Authority;
+            var stdout = Console.Out;
+            var output = new StringWriter();
+            Console.SetIn(new StringReader(string.Join("\n", commands)));
+            Console.SetOut(output);
+            try
+            {
+                Activity.Launch<MainActivity>();
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+            }
+            return output.ToString();
+        }
+
+        public static string LogIn(string email, string password)
+        {
+            return Start("type entEmail " + email, "type entPassword " + password, "tap btnLogin");
+        }
+
+        public static string Learner() => LogIn("learner@example.com", "learner1");
+
+        public static string Do(params string[] commands)
+        {
+            return string.Concat(commands.Select(Screen.Do));
+        }
+
+        /// <summary>A transaction of the app's own DataHandler against the running server.</summary>
+        public static dataResult Request(dataRequest request)
+        {
+            return new DataHandler().RequestGenericResponse(request).Result;
+        }
+    }
+}
