@@ -1,5 +1,6 @@
 using Android.App;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
 using norriTo;
 using norriTo.Droid;
 using Xamarin.Forms.Platform.Android;
@@ -19,6 +20,9 @@ namespace norriTo.Tests
         private static WebApplication server;
 
         public static string Url { get; private set; }
+
+        /// <summary>What the server holds now.</summary>
+        public static Store Server => server.Services.GetRequiredService<Store>();
 
         public static string Start(params string[] commands)
         {
@@ -55,15 +59,19 @@ namespace norriTo.Tests
 
         public static string Learner() => LogIn("learner@example.com", "learner1");
 
+        public static string Trainer() => LogIn("trainer@example.com", "trainer1");
+
+        public static string Solo() => LogIn("solo@example.com", "solo1");
+
         public static string Do(params string[] commands)
         {
             return string.Concat(commands.Select(Screen.Do));
         }
 
-        /// <summary>A transaction of the app's own DataHandler against the running server.</summary>
-        public static dataResult Request(dataRequest request)
+        /// <summary>The line of the first element of that name on the last page the screen printed.</summary>
+        public static string Line(string output, string name)
         {
-            return new DataHandler().RequestGenericResponse(request).Result;
+            return output.Substring(output.LastIndexOf("== ")).Split('\n').First(l => l.Contains(" " + name + " ")).Trim();
         }
     }
 }

@@ -11,7 +11,7 @@ namespace norriTo.Tests
     {
         public VideoRendererTests()
         {
-            Forms.Init(new Android.Content.Context(), null);
+            Forms.Init(new norriTo.Droid.MainActivity(), null);
         }
 
         /// <summary>A WAV file whose header gives the length; the device reads no more of it.</summary>

@@ -26,11 +26,12 @@ namespace norriTo
             long receivedBytes = 0L;
             long totalBytes = 0L;
 
-            using (Stream stream = await new HttpClient().GetStreamAsync(url))
+            using (HttpResponseMessage response = await new HttpClient().GetAsync(url, HttpCompletionOption.ResponseHeadersRead))
+            using (Stream stream = await response.Content.ReadAsStreamAsync())
             {
-                // Length works only on seekable streams; a network stream may throw here.
-                _utils.HandleLogMsg("Stream Lenght <" + stream.Length.ToString() + ">", enuErrMsgType.Info);
-                totalBytes = stream.Length;
+                // A network stream has no Length; the total comes from the Content-Length header.
+                totalBytes = response.Content.Headers.ContentLength ?? 0;
+                _utils.HandleLogMsg("Stream Lenght <" + totalBytes.ToString() + ">", enuErrMsgType.Info);
                 byte[] buffer = new byte[intBufferLength];
 
                 while (true)

@@ -38,6 +38,8 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             DependencyService.Register<IDeserializer, PropertiesDeserializer>();
+            // The app's package holds all its assemblies: load them, so that their renderers register.
+            LoadReferences(activity.GetType().Assembly, new HashSet<string>());
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
             if (!alertsShown)
             {
@@ -47,6 +49,17 @@ namespace Xamarin.Forms
                     Screen.Write("[alert] " + alert.Title + ": " + alert.Message + " [" + (alert.Accept ?? alert.Cancel) + "]");
                     alert.SetResult(alert.Accept != null);
                 });
+            }
+        }
+
+        private static void LoadReferences(Assembly assembly, HashSet<string> loaded)
+        {
+            foreach (var name in assembly.GetReferencedAssemblies())
+            {
+                if (loaded.Add(name.Name))
+                {
+                    LoadReferences(Assembly.Load(name), loaded);
+                }
             }
         }
 
@@ -103,7 +116,7 @@ namespace Xamarin.Forms
 
             public IIsolatedStorageFile GetUserStoreForApplication()
             {
-                throw new NotSupportedException();
+                return new IsolatedStorage();
             }
 
             public void OpenUriAction(Uri uri)
@@ -129,6 +142,43 @@ namespace Xamarin.Forms
             public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
             {
                 return new SizeRequest(new Size(100, 20));
+            }
+        }
+
+        /// <summary>The app's store for cached files, a folder in the app's local folder.</summary>
+        private class IsolatedStorage : IIsolatedStorageFile
+        {
+            private static string Full(string path) => Path.Combine(Context.FilesDir, "IsolatedStorage", path);
+
+            public Task CreateDirectoryAsync(string path)
+            {
+                Directory.CreateDirectory(Full(path));
+                return Task.CompletedTask;
+            }
+
+            public Task<bool> GetDirectoryExistsAsync(string path)
+            {
+                return Task.FromResult(Directory.Exists(Full(path)));
+            }
+
+            public Task<bool> GetFileExistsAsync(string path)
+            {
+                return Task.FromResult(File.Exists(Full(path)));
+            }
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path)
+            {
+                return Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+            {
+                return Task.FromResult<Stream>(File.Open(Full(path), mode, access));
+            }
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            {
+                return Task.FromResult<Stream>(File.Open(Full(path), mode, access, share));
             }
         }
 

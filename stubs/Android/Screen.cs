@@ -303,9 +303,9 @@ namespace Xamarin.Forms.Platform.Android
                 case Button button:
                     return "[" + button.Text + "]" + (button.IsEnabled ? "" : " disabled");
                 case Entry entry:
-                    return string.IsNullOrEmpty(entry.Text) ? "(" + entry.Placeholder + ")" : entry.IsPassword ? "\"" + new string('*', entry.Text.Length) + "\"" : "\"" + entry.Text + "\"";
+                    return (string.IsNullOrEmpty(entry.Text) ? "(" + entry.Placeholder + ")" : entry.IsPassword ? "\"" + new string('*', entry.Text.Length) + "\"" : "\"" + entry.Text + "\"") + Background(entry);
                 case Editor editor:
-                    return "\"" + editor.Text + "\"";
+                    return "\"" + editor.Text + "\"" + Background(editor);
                 case Picker picker:
                     return string.Join(" | ", picker.Items.Select((item, i) => i == picker.SelectedIndex ? "[" + item + "]" : item));
                 case DatePicker datePicker:
@@ -317,14 +317,18 @@ namespace Xamarin.Forms.Platform.Android
                 case ProgressBar progress:
                     return progress.Progress.ToString(CultureInfo.InvariantCulture);
                 case Grid grid:
-                    return grid.StyleId == null || grid.ColumnDefinitions.Count == 0 ? null : "columns " + string.Join(" ", grid.ColumnDefinitions.Select(c => c.Width.Value + "*"));
+                    return grid.StyleId == null || grid.ColumnDefinitions.Count == 0 ? null : "columns " + string.Join(" ", grid.ColumnDefinitions.Select(c => c.Width.IsAuto ? "auto" : c.Width.Value + (c.Width.IsStar ? "*" : "")));
                 case Layout _:
-                case BoxView _:
                     return null;
                 default:
                     // Views of other libraries: the values of the properties their own type declares.
-                    return string.Join(" ", element.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Select(p => p.Name + "=" + p.GetValue(element)));
+                    return element.GetType().Assembly == typeof(View).Assembly ? null : string.Join(" ", element.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Select(p => p.Name + "=" + p.GetValue(element)));
             }
+        }
+
+        private static string Background(VisualElement element)
+        {
+            return element.BackgroundColor == Color.Default ? "" : " background " + element.BackgroundColor.ToHex();
         }
 
         private static void Execute(string[] words)

@@ -15,12 +15,13 @@ public static class StubServer
         var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, ContentRootPath = AppContext.BaseDirectory });
         builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://127.0.0.1:5080");
         builder.Logging.ClearProviders();
-        var app = builder.Build();
         var store = JsonSerializer.Deserialize<Store>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")));
         foreach (var recording in store.Recordings)
         {
             store.Uploads[recording.Uid] = Media.Silence();
         }
+        builder.Services.AddSingleton(store);
+        var app = builder.Build();
 
         app.MapPost("/sysalin/dd.php", async (HttpRequest request) =>
         {
@@ -301,7 +302,7 @@ public class Store
                     new XElement("Uid", m.Uid), new XElement("Session", m.Session), new XElement("Sender", m.Sender), new XElement("Status", m.Status),
                     new XElement("DateSend", m.DateSend), new XElement("DateReceive", m.DateSend), new XElement("ChatText", m.ChatText)))));
             case "R0520":
-                return Answer(type, 0, "", new XElement("Persons", Persons.Where(p => user.IsTrainer ? p.Trainer == user.Uid : p.Uid == user.Trainer).Select(p => PartnerElement(p, user))));
+                return Answer(type, 0, "", new XElement("Persons", Persons.Where(p => p.Uid != user.Uid && (user.IsTrainer ? p.Trainer == user.Uid : p.Uid == user.Trainer)).Select(p => PartnerElement(p, user))));
             case "R0801":
                 return Answer(type, 0, "", new XElement("Assessments", Assessments.Where(a => a.Person == user.Uid).Select(a => new XElement("Assessment",
                     new XElement("Uid", a.Uid), new XElement("Person", a.Person), new XElement("Assessment", a.AssessmentUid), new XElement("SltComment", ""),
