@@ -52,20 +52,44 @@ namespace norriTo.Tests
             return output.ToString();
         }
 
-        public static string LogIn(string email, string password)
+        /// <summary>Logs in on a fresh server, or on the running one when it is not fresh.</summary>
+        public static string LogIn(string email, string password, bool fresh = true)
         {
-            return Start("type entEmail " + email, "type entPassword " + password, "tap btnLogin");
+            var commands = new[] { "type entEmail " + email, "type entPassword " + password, "tap btnLogin" };
+            return fresh ? Start(commands) : Restart(commands);
         }
 
         public static string Learner() => LogIn("learner@example.com", "learner1");
 
-        public static string Trainer() => LogIn("trainer@example.com", "trainer1");
+        public static string Trainer(bool fresh = true) => LogIn("trainer@example.com", "trainer1", fresh);
 
         public static string Solo() => LogIn("solo@example.com", "solo1");
 
         public static string Do(params string[] commands)
         {
             return string.Concat(commands.Select(Screen.Do));
+        }
+
+        /// <summary>The number of the nth element (from 0) of that name on the last page the screen printed.</summary>
+        public static string Number(string output, string name, int nth)
+        {
+            return output.Substring(output.LastIndexOf("== ")).Split('\n').Where(l => l.Contains(" " + name + " ")).ElementAt(nth).Split(' ')[0];
+        }
+
+        /// <summary>The page the screen printed last.</summary>
+        public static string Page(string output)
+        {
+            return output.Substring(output.LastIndexOf("== ")).Split('\n')[0].Trim();
+        }
+
+        /// <summary>Waits until the condition holds, for five seconds at most.</summary>
+        public static bool Eventually(Func<bool> condition)
+        {
+            for (var i = 0; i < 100 && !condition(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            return condition();
         }
 
         /// <summary>The line of the first element of that name on the last page the screen printed.</summary>
