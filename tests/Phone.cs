@@ -73,7 +73,7 @@ namespace norriTo.Tests
         /// <summary>The number of the nth element (from 0) of that name on the last page the screen printed.</summary>
         public static string Number(string output, string name, int nth)
         {
-            return output.Substring(output.LastIndexOf("== ")).Split('\n').Where(l => l.Contains(" " + name + " ")).ElementAt(nth).Split(' ')[0];
+            return output.Substring(output.LastIndexOf("== ")).Split('\n').Where(l => l.Contains(" " + name)).ElementAt(nth).Split(' ')[0];
         }
 
         /// <summary>The page the screen printed last.</summary>
