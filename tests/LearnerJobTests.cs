@@ -89,8 +89,7 @@ namespace norriTo.Tests
             Assert.Equal("== PageVideoPlayback", Page(playing));
             Assert.Contains("Source=" + Url + "/media/video.mp4", playing);
             Assert.EndsWith("VideoState=Playing", Line(playing, "videoView"));
-            Thread.Sleep(1200);
-            Assert.EndsWith("VideoState=Stopped", Line(Do("show"), "videoView"));
+            Assert.True(Eventually(() => Line(Do("show"), "videoView").EndsWith("VideoState=Stopped")));
             var lessons = Do("tap btnClose");
             Assert.Equal("== PageLessonOverview", Page(lessons));
             Assert.DoesNotContain("\"Pitch\"", lessons);
@@ -108,8 +107,7 @@ namespace norriTo.Tests
             var file = DependencyService.Get<IAudioRecorder>().GetFilePath();
             Assert.True(new FileInfo(file).Length > 8000);
             Assert.Contains("btn_pause_round_green.png", Line(Do("tap imgButtonRecording"), "imgButtonRecording"));
-            Thread.Sleep(1000);
-            Assert.Contains("btn_play_round_green.png", Line(Do("show"), "imgButtonRecording"));
+            Assert.True(Eventually(() => Line(Do("show"), "imgButtonRecording").Contains("btn_play_round_green.png")));
 
             Do("type txtEditor Please listen", "tap btnUpload");
 
@@ -117,6 +115,7 @@ namespace norriTo.Tests
             Assert.Equal((Path.GetFileNameWithoutExtension(file), "l-breath"), (recording.Uid, recording.Lesson));
             Assert.Equal(File.ReadAllBytes(file), Server.Uploads[recording.Uid]);
             var list = Do("tap btnAllLessons", "tap imgRecordingsOverview");
+            Assert.Contains("lblUserRemark Label \"Please listen\"", list);
             Assert.Equal(2, list.Split('\n').Count(l => l.Contains("imgSltCommentIsNew")));
         }
 
@@ -129,8 +128,7 @@ namespace norriTo.Tests
             Assert.Contains("imgSltCommentIsNew", list);
 
             Assert.Contains("btn_pause_round_green.png", Line(Do("tap imgPlayback"), "imgPlayback"));
-            Thread.Sleep(1200);
-            Assert.Contains("btn_play_round_grey.png", Line(Do("show"), "imgPlayback"));
+            Assert.True(Eventually(() => Line(Do("show"), "imgPlayback").Contains("btn_play_round_grey.png")));
 
             var detail = Do("tap lblRecordingDate");
             Assert.Contains("lblUserRemark Label \"First try\"", detail);

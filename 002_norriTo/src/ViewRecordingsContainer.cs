@@ -113,6 +113,7 @@ namespace norriTo
 		/// <param name="strUserRemark">string strUserRemark</param>
 		public void SetUserRemark(String strUserRemark)
 		{
+			lblUserRemark.Text = strUserRemark;
 		}
 
 		/// <summary>
@@ -121,6 +122,7 @@ namespace norriTo
 		/// <param name="strSltComment">string strSltComment</param>
 		public void SetSltComment(String strSltComment)
 		{
+			lblSltComment.Text = strSltComment;
 		}
 
 		/// <summary>
