@@ -14,23 +14,11 @@ namespace norriTo.Tests
             Forms.Init(new norriTo.Droid.MainActivity(), null);
         }
 
-        /// <summary>A WAV file whose header gives the length; the device reads no more of it.</summary>
+        /// <summary>A file of silence that the device plays for that long.</summary>
         private static string Video(int milliseconds)
         {
             var path = Path.GetTempFileName();
-            using var writer = new BinaryWriter(File.Create(path));
-            writer.Write("RIFF"u8);
-            writer.Write(0);
-            writer.Write("WAVEfmt "u8);
-            writer.Write(16);
-            writer.Write((short)1);
-            writer.Write((short)1);
-            writer.Write(8000);
-            writer.Write(16000);
-            writer.Write((short)2);
-            writer.Write((short)16);
-            writer.Write("data"u8);
-            writer.Write(milliseconds * 16);
+            File.WriteAllBytes(path, Media.Silence(milliseconds));
             return path;
         }
 

@@ -68,13 +68,13 @@ public static class Media
         ["video.mp4"] = [0, 0, 0, 20, (byte)'f', (byte)'t', (byte)'y', (byte)'p', (byte)'i', (byte)'s', (byte)'o', (byte)'m', 0, 0, 0, 0, (byte)'i', (byte)'s', (byte)'o', (byte)'m'],
     };
 
-    /// <summary>A second of silence as WAV, 8 kHz 16 bit mono.</summary>
-    public static byte[] Silence()
+    /// <summary>Silence as WAV, 8 kHz 16 bit mono.</summary>
+    public static byte[] Silence(int milliseconds = 1000)
     {
         using var stream = new MemoryStream();
         using var writer = new BinaryWriter(stream);
         writer.Write("RIFF"u8);
-        writer.Write(36 + 16000);
+        writer.Write(36 + milliseconds * 16);
         writer.Write("WAVEfmt "u8);
         writer.Write(16);
         writer.Write((short)1);
@@ -84,8 +84,8 @@ public static class Media
         writer.Write((short)2);
         writer.Write((short)16);
         writer.Write("data"u8);
-        writer.Write(16000);
-        writer.Write(new byte[16000]);
+        writer.Write(milliseconds * 16);
+        writer.Write(new byte[milliseconds * 16]);
         writer.Flush();
         return stream.ToArray();
     }
