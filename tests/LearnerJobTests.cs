@@ -116,7 +116,7 @@ namespace norriTo.Tests
             Assert.Equal(File.ReadAllBytes(file), Server.Uploads[recording.Uid]);
             var list = Do("tap btnAllLessons", "tap imgRecordingsOverview");
             Assert.Contains("lblUserRemark Label \"Please listen\"", list);
-            Assert.Equal(2, list.Split('\n').Count(l => l.Contains("imgSltCommentIsNew")));
+            Assert.Equal(1, list.Split('\n').Count(l => l.Contains("imgSltCommentIsNew")));
         }
 
         [Fact]

@@ -405,7 +405,7 @@ public class Store
             new XElement("DescShort", Lessons.FirstOrDefault(l => l.Uid == r.Lesson)?.DescShort ?? ""), new XElement("Remark", r.Remark),
             new XElement("RecordingDate", r.RecordingDate), new XElement("SltComment", r.SltComment), new XElement("SltCommentDate", r.SltCommentDate),
             new XElement("SltCommentReadDate", r.SltCommentReadDate), new XElement("IsNewRecording", Flag(r.SltComment == "")),
-            new XElement("IsNewComment", Flag(r.SltCommentReadDate == "")), new XElement("RecordingUrl", baseUrl + "/recordings/" + r.Uid));
+            new XElement("IsNewComment", Flag(r.SltComment != "" && r.SltCommentReadDate == "")), new XElement("RecordingUrl", baseUrl + "/recordings/" + r.Uid));
     }
 
     private Session SessionWith(Person user, string partnerUid)
