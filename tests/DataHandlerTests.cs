@@ -19,10 +19,10 @@ namespace norriTo.Tests
         }
 
         /// <summary>A server at the app's address that answers every transaction with this text.</summary>
-        private static string Answering(string text)
+        private static string Answering(string text, int status = 200)
         {
             var app = WebApplication.Create(new[] { "--urls", "http://127.0.0.1:0" });
-            app.MapPost("/sysalin/dd.php", () => Results.Text(text, "text/xml"));
+            app.MapPost("/sysalin/dd.php", () => Results.Text(text, "text/xml", statusCode: status));
             app.Start();
             return new Uri(app.Urls.First()).Authority;
         }
@@ -72,9 +72,14 @@ namespace norriTo.Tests
             var otherType = await new DataHandler().RequestPing();
             Assert.Equal(("Ivalid TransactionType in XML Response... <A0002>", ""), (otherType.strErrDesc, otherType.strType));
 
+            ClassGlobal.ServerInfo.strUrl = Answering("<html>failed</html>", 500);
+            var failed = await new DataHandler().RequestPing();
+            Assert.Equal((500, "Internal Server Error", ""), (failed.intErrNr, failed.strErrDesc, failed.strType));
+
             ClassGlobal.ServerInfo.strUrl = "127.0.0.1:1";
             var none = await new DataHandler().RequestPing();
-            Assert.Equal(("No valid XML Response... <>", ""), (none.strErrDesc, none.strType));
+            Assert.Equal((503, ""), (none.intErrNr, none.strType));
+            Assert.Contains("refused", none.strErrDesc);
         }
     }
 }

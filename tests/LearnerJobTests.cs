@@ -96,7 +96,7 @@ namespace norriTo.Tests
         }
 
         [Fact]
-        public void RecordingIsRecordedPlayedBackAndUploaded()
+        public async Task RecordingIsRecordedPlayedBackAndUploaded()
         {
             Learner();
             Do("tap lblPackageName", "tap imgMicrophone");
@@ -117,6 +117,12 @@ namespace norriTo.Tests
             var list = Do("tap btnAllLessons", "tap imgRecordingsOverview");
             Assert.Contains("lblUserRemark Label \"Please listen\"", list);
             Assert.Equal(1, list.Split('\n').Count(l => l.Contains("imgSltCommentIsNew")));
+
+            // An empty file is uploaded; a server that refuses the upload gives false.
+            var upload = new ClassUpload();
+            Assert.True(await upload.UploadFileToServer(ClassGlobal.ServerInfo.GetCompleteHttpPath() + ClassGlobal.ServerInfo.strScriptUpload, "empty.wav", "empty", new MemoryStream()));
+            Assert.Empty(Server.Uploads["empty"]);
+            Assert.False(await upload.UploadFileToServer(ClassGlobal.ServerInfo.GetCompleteHttpPath() + "none.php", "empty.wav", "none", new MemoryStream()));
         }
 
         [Fact]
@@ -164,6 +170,15 @@ namespace norriTo.Tests
             // 4 exercises of one a day since 2026-12-01
             var ratio = Math.Clamp((int)Math.Round(400.0 / (DateTime.Now - new DateTime(2026, 12, 1)).Days), 1, 99);
             Assert.EndsWith("columns " + ratio + "* " + (100 - ratio) + "*", Line(homework, "UserProgressBar"));
+
+            // A bar hidden before the homework came shows once it is there.
+            var progress = new ViewProgress();
+            var loaded = ClassGlobal.Homework.ToList();
+            ClassGlobal.Homework.Clear();
+            progress.UpdateProgress();
+            ClassGlobal.Homework.AddRange(loaded);
+            progress.UpdateProgress();
+            Assert.True(progress.FindByName<StackLayout>("ProgressControls").IsVisible);
         }
 
         [Fact]

@@ -121,6 +121,10 @@ namespace norriTo.Tests
 
             view.Muted = true;
             Assert.Equal(0.0f, Player(renderer).LeftVolume);
+
+            // A newly prepared player gets the element's volume too.
+            view.Source = Video(60000);
+            Assert.Equal(0.0f, Player(renderer).LeftVolume);
         }
 
         [Fact]

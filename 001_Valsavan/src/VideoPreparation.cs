@@ -6,7 +6,7 @@ namespace Valsavan
 {
     /// <summary>
     /// Keeps the native MediaPlayer once it is prepared, so that volume can be applied later.
-    /// MediaPlayer stays null until OnPrepared runs.
+    /// MediaPlayer stays null until OnPrepared runs, which applies the element's volume.
     /// </summary>
     public class VideoPreparation : Java.Lang.Object, MediaPlayer.IOnPreparedListener
     {
@@ -24,6 +24,7 @@ namespace Valsavan
             // Looping is copied here only when the player is prepared; later LoopPlay changes are
             // read by VideoCompletion.
             this.MediaPlayer.Looping = this.VideoView.LoopPlay;
+            VideoRenderer.SetVolume(this.VideoView, this);
         }
     }
 }

@@ -82,8 +82,7 @@ namespace Valsavan
                 ApplyMuted(videoView, videoPreparation);
                 ApplyShowController(videoView, nativeVideoView);
                 // Volume is applied after the source because it needs the prepared MediaPlayer.
-                // Before preparation SetVolume does nothing, so the value takes effect only when
-                // Muted or Volume changes again.
+                // Before preparation SetVolume does nothing; VideoPreparation applies it then.
                 await ApplySource(videoView, nativeVideoView);
                 ApplyVolume(videoView, videoPreparation);
 
@@ -229,7 +228,7 @@ namespace Valsavan
         /// <summary>
         /// Muted takes priority over Volume. Both the left and right channels get the same value.
         /// </summary>
-        private static void SetVolume(VideoView videoView, VideoPreparation videoPreparation)
+        internal static void SetVolume(VideoView videoView, VideoPreparation videoPreparation)
         {
             var mediaPlayer = videoPreparation.MediaPlayer;
 

@@ -66,12 +66,13 @@ namespace norriTo
             
             // Read data from local jpg and display on tablet.
             System.IO.Stream _stream;
-            // The stream is not disposed here, because the image source reads it later through the
-            // delegate.
             _stream = await _fileMusicToRead.OpenAsync (PCLStorage.FileAccess.Read);                    
-            // The delegate hands out the same stream each time, so a second read starts where the
-            // first ended.
-            _img.Source = ImageSource.FromStream (() => _stream);
+            MemoryStream _bytes = new MemoryStream();
+            using (_stream)
+                await _stream.CopyToAsync(_bytes);
+            // The delegate wraps the read bytes in a new stream each time, so the image can be
+            // loaded more than once.
+            _img.Source = ImageSource.FromStream (() => new MemoryStream(_bytes.ToArray()));
 
             return _img;
         }

@@ -14,8 +14,8 @@ namespace norriTo
         ClassUtils _utils = new ClassUtils();
 
         /// <summary>
-        /// Posts the file as the part "contentFile" plus the fields "FileName" and "UID"; always
-        /// returns true, whatever the server answers.
+        /// Posts the file as the part "contentFile" plus the fields "FileName" and "UID"; returns
+        /// whether the server answered with a success status.
         /// </summary>
         public async Task<bool> UploadFileToServer(string strUrl, string strFileName, string strUID, Stream _uploadContent)
         {
@@ -30,11 +30,11 @@ namespace norriTo
 
             HttpClient _client = new HttpClient();
             // Length needs a seekable stream; the response limit becomes twice the upload size,
-            // e.g. 1000 bytes allows a 2000-byte reply.
+            // but never less than HttpClient's own limit, so an empty or small upload still takes
+            // the server's reply.
             long _length = _uploadContent.Length;
             _utils.HandleLogMsg("ClassUpload:Stream Length <" + _length + "> " + (2L * _length), enuErrMsgType.Info);
-            // A zero-length upload sets the limit to zero, which HttpClient rejects.
-            _client.MaxResponseContentBufferSize = 2L * _length;
+            _client.MaxResponseContentBufferSize = Math.Max(2L * _length, _client.MaxResponseContentBufferSize);
             _utils.HandleLogMsg("ClassUpload:MaxResponseContentBufferSize is now :" + _client.MaxResponseContentBufferSize, enuErrMsgType.Info);
 
             _content.Add(new StringContent(strFileName), "FileName");
@@ -44,7 +44,7 @@ namespace norriTo
             string _responseText = await _response.Content.ReadAsStringAsync();
             _utils.HandleLogMsg("ClassUpload:HttpResponseMessage <" + _responseText + ">", enuErrMsgType.Info);
 
-            return true;
+            return _response.IsSuccessStatusCode;
         }
     }
 }

@@ -124,9 +124,9 @@ namespace norriTo
             // is the Unique ID set?
             if (string.IsNullOrEmpty(request.strUUID))
             {
-                // The generated id is only reported in the result and its strErrDesc. Processing
-                // continues, and strErrDesc can be overwritten by later checks.
-                _result.strUUID = Guid.NewGuid().ToString();
+                // The generated id is sent and reported in the result and its strErrDesc.
+                // Processing continues, and strErrDesc can be overwritten by later checks.
+                request.strUUID = _result.strUUID = Guid.NewGuid().ToString();
                 _result.strErrDesc = "strUUID is empty. Setting it to <" + _result.strUUID + ">...";
             }
 
@@ -229,10 +229,8 @@ namespace norriTo
                     objects.Add(new XElement("MessageUID", request.clsChatMessage.strMessageUID));
                     objects.Add(new XElement("ReceiverUID", request.clsChatMessage.strReceiverUID));
                     objects.Add(new XElement("StatusID", request.clsChatMessage.intStatus.ToString()));
-                    // These two dates use ToString() without a format, so their text follows the
-                    // device culture, unlike the fixed formats used elsewhere.
-                    objects.Add(new XElement("DateSend", request.clsChatMessage.dateSend.ToString()));
-                    objects.Add(new XElement("DateReceive", request.clsChatMessage.dateReceive.ToString()));
+                    objects.Add(new XElement("DateSend", request.clsChatMessage.dateSend.ToString("yyyy-MM-dd HH:mm:ss")));
+                    objects.Add(new XElement("DateReceive", request.clsChatMessage.dateReceive.ToString("yyyy-MM-dd HH:mm:ss")));
                     objects.Add(new XElement("ChatText", request.clsChatMessage.strChatText.ToString()));
                     break;
 
@@ -326,16 +324,19 @@ namespace norriTo
                 strWebResult = await response.Content.ReadAsStringAsync();
                 _utils.HandleLogMsg("HTTP POST Request Form Created and sent...", enuErrMsgType.Info);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Seems there is no connection...
                 _utils.HandleLogMsg("HTTP POST Request could not be sent... Seems there is no connection!", enuErrMsgType.Error);
+                response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable) { ReasonPhrase = ex.Message };
             }
 
             // the following code is optional... but it can be used to extend the handling of the return values...
             if (!response.IsSuccessStatusCode)
             {
                 boolOk = false;
+                _result.intErrNr = (int)response.StatusCode;
+                _result.strErrDesc = response.ReasonPhrase;
                 _utils.HandleLogMsg(response.ReasonPhrase, enuErrMsgType.Error);
             }
             else if (intTimeWaitingFor >= 30)

@@ -58,7 +58,7 @@ namespace norriTo
             };
             LayoutStack1.Children.Add(_fieldEmpty);
             // Scrolls to the end without animation once all rows have been added.
-            await ViewScroll.ScrollToAsync(0, ViewScroll.Height, false);
+            await ViewScroll.ScrollToAsync(_fieldEmpty, ScrollToPosition.End, false);
             IsBusy(false);
         }
 

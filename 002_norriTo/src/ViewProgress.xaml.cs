@@ -56,13 +56,14 @@ namespace norriTo
         public void UpdateProgress()
         {
             // With no homework or no trainer assigned, the bar is hidden and nothing else is
-            // updated.
+            // updated; it shows again once both are there.
             if (ClassGlobal.Homework.Count == 0 || string.IsNullOrEmpty(ClassGlobal.UserDetails.strTrainerUid))
             {
                 this.ProgressControls.IsVisible = false;
                 return;
             }
 
+            this.ProgressControls.IsVisible = true;
             enabled = true;
             DateTime dateFrom;
             double doubleInterval;
