@@ -32,20 +32,20 @@ namespace norriTo
             bool     _ok = true;
           
             // Create the local folder where the APP-directory will be stored.                                          
-            IFolder _folderFolder = await FileSystem.Current.LocalStorage.CreateFolderAsync (
+            IFolder _folderFileStore = await FileSystem.Current.LocalStorage.CreateFolderAsync (
                                 "sysaLin.Slt.Client", 
                                 CreationCollisionOption.OpenIfExists);
             
             // Create the local file where to store the jpg.   
-            IFile _filePicStore = await _folderFolder.CreateFileAsync(
+            IFile _filePicStore = await _folderFileStore.CreateFileAsync(
                                 strFilename, 
                                 CreationCollisionOption.ReplaceExisting);
             
             _utils.HandleLogMsg("Trying to save the Data to file <"+strFilename+">",enuErrMsgType.Info);
             // The stream is disposed right after the write, so the data is complete before the
             // method returns.
-            using (System.IO.Stream _writeMusic = await _filePicStore.OpenAsync(PCLStorage.FileAccess.ReadAndWrite))
-                _writeMusic.Write(byteData, 0, byteData.Length);
+            using (System.IO.Stream _writeImage = await _filePicStore.OpenAsync(PCLStorage.FileAccess.ReadAndWrite))
+                _writeImage.Write(byteData, 0, byteData.Length);
             
             return _ok;
         }
@@ -54,7 +54,7 @@ namespace norriTo
             // Load the image from local location and gice it as Xamarin image display.
 
             IFolder     _folderFileStore;
-            IFile       _fileMusicToRead;
+            IFile       _fileImageToRead;
             Image       _img = new Image();
                 
             _folderFileStore = await FileSystem.Current.LocalStorage.CreateFolderAsync(
@@ -62,11 +62,11 @@ namespace norriTo
                                         CreationCollisionOption.OpenIfExists); 
             
             // Get the local file where the jpg is stored. 
-            _fileMusicToRead = await _folderFileStore.GetFileAsync(strFilename);
+            _fileImageToRead = await _folderFileStore.GetFileAsync(strFilename);
             
             // Read data from local jpg and display on tablet.
             System.IO.Stream _stream;
-            _stream = await _fileMusicToRead.OpenAsync (PCLStorage.FileAccess.Read);                    
+            _stream = await _fileImageToRead.OpenAsync (PCLStorage.FileAccess.Read);                    
             MemoryStream _bytes = new MemoryStream();
             using (_stream)
                 await _stream.CopyToAsync(_bytes);

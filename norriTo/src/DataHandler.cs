@@ -503,27 +503,27 @@ namespace norriTo
                                 // missing or a number will not convert, the exception leaves the
                                 // method with the list only partly filled.
                                 ClassGlobal.Lessons.Clear();
-                                foreach (var lesson1s in xmlData.Element("Object").Elements("Lessons").Elements("Lesson"))
+                                foreach (var lesson in xmlData.Element("Object").Elements("Lessons").Elements("Lesson"))
                                 {
                                     ClassLesson _objLesson = new ClassLesson();
-                                    _objLesson.strUid = lesson1s.Element("Uid").Value;
-                                    _objLesson.strMandant = lesson1s.Element("Mandant").Value;
-                                    _objLesson.strSkuId = lesson1s.Element("SkuId").Value;
-                                    _objLesson.strLanguage = lesson1s.Element("Language").Value;
-                                    _objLesson.intOrder = Convert.ToInt32(lesson1s.Element("Order").Value);
-                                    _objLesson.strDescShort = lesson1s.Element("DescShort").Value;
-                                    _objLesson.strDescLong = lesson1s.Element("DescLong").Value;
-                                    _objLesson.boolIsActive = "1" == lesson1s.Element("IsActive").Value.ToString().Trim();
-                                    _objLesson.boolIsLocked = "1" == lesson1s.Element("IsLocked").Value.ToString().Trim();
-                                    _objLesson.boolIsFree = "1" == lesson1s.Element("IsFree").Value.ToString().Trim();
-                                    _objLesson.strLastDone = lesson1s.Element("LastDone").Value;
+                                    _objLesson.strUid = lesson.Element("Uid").Value;
+                                    _objLesson.strMandant = lesson.Element("Mandant").Value;
+                                    _objLesson.strSkuId = lesson.Element("SkuId").Value;
+                                    _objLesson.strLanguage = lesson.Element("Language").Value;
+                                    _objLesson.intOrder = Convert.ToInt32(lesson.Element("Order").Value);
+                                    _objLesson.strDescShort = lesson.Element("DescShort").Value;
+                                    _objLesson.strDescLong = lesson.Element("DescLong").Value;
+                                    _objLesson.boolIsActive = "1" == lesson.Element("IsActive").Value.ToString().Trim();
+                                    _objLesson.boolIsLocked = "1" == lesson.Element("IsLocked").Value.ToString().Trim();
+                                    _objLesson.boolIsFree = "1" == lesson.Element("IsFree").Value.ToString().Trim();
+                                    _objLesson.strLastDone = lesson.Element("LastDone").Value;
                                     // The implicit string-to-ImageSource conversion loads the
                                     // preview from the URL itself; nothing is downloaded here.
-                                    _objLesson.imgPreview.Source = (ImageSource)lesson1s.Element("ImageUrl").Value;
-                                    _objLesson.strImageUrl = lesson1s.Element("ImageUrl").Value;
-                                    _objLesson.strVideoUrl = lesson1s.Element("VideoUrl").Value;
-                                    _objLesson.boolHasNewComment = "1" == lesson1s.Element("HasNewComment").Value.ToString().Trim();
-                                    var strRating = lesson1s.Element("Rating").Value;
+                                    _objLesson.imgPreview.Source = (ImageSource)lesson.Element("ImageUrl").Value;
+                                    _objLesson.strImageUrl = lesson.Element("ImageUrl").Value;
+                                    _objLesson.strVideoUrl = lesson.Element("VideoUrl").Value;
+                                    _objLesson.boolHasNewComment = "1" == lesson.Element("HasNewComment").Value.ToString().Trim();
+                                    var strRating = lesson.Element("Rating").Value;
                                     // Invariant culture makes "3.7" read as 3.7 on any device,
                                     // giving 4. Math.Round rounds halves to even, so "2.5" gives 2
                                     // and "3.5" gives 4.
@@ -539,22 +539,22 @@ namespace norriTo
                             case "A0311": // Recording(s) of specific lesson
                                 _utils.HandleLogMsg("Trying to parse the Audio Recodrings from the XML <" + strAnswerTransactionType + "> Result.", enuErrMsgType.Info);
                                 ClassGlobal.Recordings.Clear();
-                                foreach (var recording1s in xmlData.Element("Object").Elements("Recordings").Elements("Recording"))
+                                foreach (var recording in xmlData.Element("Object").Elements("Recordings").Elements("Recording"))
                                 {
                                     ClassRecording _objRec = new ClassRecording();
-                                    _objRec.strUid = recording1s.Element("Uid").Value;
-                                    _objRec.strMandant = recording1s.Element("Mandant").Value;
-                                    _objRec.strPerson = recording1s.Element("Person").Value;
-                                    _objRec.strLesson = recording1s.Element("Lesson").Value;
-                                    _objRec.strDescShort = recording1s.Element("DescShort").Value;
-                                    _objRec.strRemark = recording1s.Element("Remark").Value;
-                                    _objRec.strRecordingDate = recording1s.Element("RecordingDate").Value;
-                                    _objRec.strSltComment = recording1s.Element("SltComment").Value;
-                                    _objRec.strSltCommentDate = recording1s.Element("SltCommentDate").Value;
-                                    _objRec.strSltCommentReadDate = recording1s.Element("SltCommentReadDate").Value;
-                                    _objRec.boolIsNew = "1" == recording1s.Element("IsNewRecording").Value.ToString().Trim();
-                                    _objRec.boolIsNew = "1" == recording1s.Element("IsNewComment").Value.ToString().Trim();
-                                    _objRec.strUrl = recording1s.Element("RecordingUrl").Value;
+                                    _objRec.strUid = recording.Element("Uid").Value;
+                                    _objRec.strMandant = recording.Element("Mandant").Value;
+                                    _objRec.strPerson = recording.Element("Person").Value;
+                                    _objRec.strLesson = recording.Element("Lesson").Value;
+                                    _objRec.strDescShort = recording.Element("DescShort").Value;
+                                    _objRec.strRemark = recording.Element("Remark").Value;
+                                    _objRec.strRecordingDate = recording.Element("RecordingDate").Value;
+                                    _objRec.strSltComment = recording.Element("SltComment").Value;
+                                    _objRec.strSltCommentDate = recording.Element("SltCommentDate").Value;
+                                    _objRec.strSltCommentReadDate = recording.Element("SltCommentReadDate").Value;
+                                    _objRec.boolIsNew = "1" == recording.Element("IsNewRecording").Value.ToString().Trim();
+                                    _objRec.boolIsNew = "1" == recording.Element("IsNewComment").Value.ToString().Trim();
+                                    _objRec.strUrl = recording.Element("RecordingUrl").Value;
                                     ClassGlobal.Recordings.Add(_objRec);
                                 }
                                 break;

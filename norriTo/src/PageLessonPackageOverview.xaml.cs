@@ -77,8 +77,8 @@ namespace norriTo
                     // product query.
                     if (item.boolIsActive)
                     {
-                        ViewLessonPackageContainer Pic = new ViewLessonPackageContainer(item);
-                        LayoutStack1.Children.Add(Pic);
+                        ViewLessonPackageContainer PackageContainer = new ViewLessonPackageContainer(item);
+                        LayoutStack1.Children.Add(PackageContainer);
                     }
                 }
             }

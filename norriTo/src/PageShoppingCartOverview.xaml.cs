@@ -75,8 +75,8 @@ namespace norriTo
                     // Only active items get a view.
                     if (clsInAppPurchase.boolIsActive )
                     {
-                        var viewAssessment = new ViewShoppingCartContainer(clsInAppPurchase);
-                        this.LayoutStack1.Children.Add(viewAssessment);
+                        var viewShoppingCart = new ViewShoppingCartContainer(clsInAppPurchase);
+                        this.LayoutStack1.Children.Add(viewShoppingCart);
                     }
                 }
             }

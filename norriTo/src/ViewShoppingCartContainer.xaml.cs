@@ -37,8 +37,8 @@ namespace norriTo
 
         public void InitializeData()
         {
-            lblAssesmentName.Text = _clsInAppPurchase.strDescShort;
-            lblAssignedDate.Text = _clsInAppPurchase.dateInsertDate.ToString();
+            lblPackageName.Text = _clsInAppPurchase.strDescShort;
+            lblInsertDate.Text = _clsInAppPurchase.dateInsertDate.ToString();
         }
 
         public async void OnTapShowDetail(object sender, EventArgs e)
