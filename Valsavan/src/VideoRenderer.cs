@@ -234,7 +234,7 @@ namespace Valsavan
 
             if (mediaPlayer != null)
             {
-                var volume = default(float);
+                float volume;
 
                 if (videoView.Muted)
                 {
@@ -244,7 +244,7 @@ namespace Valsavan
                 {
                     // Volume is clamped to the player's 0–1 range. For example, 1.5 becomes 1.0
                     // and -0.2 becomes 0.0.
-                    volume = Clamp<float>(Convert.ToSingle(videoView.Volume), 0.0f, 1.0f);
+                    volume = Clamp(Convert.ToSingle(videoView.Volume), 0.0f, 1.0f);
                 }
 
                 try

@@ -467,13 +467,10 @@ namespace norriTo
                                 ClassDownload _download = new ClassDownload();
                                 byte[] _imageBytes = await _download.DownloadFile(_strImgPath, pb);
 
-                                var image = new Image();
+                                // assign the downloaded image to the image control
                                 // FromStream calls the lambda each time the source is loaded, and
                                 // each call wraps the same byte array in a new MemoryStream, so
                                 // the image can be loaded more than once.
-                                image.Source = ImageSource.FromStream(() => new MemoryStream(_imageBytes));
-
-                                // assign the downloaded image to the image control
                                 _result.imgResult.Source = ImageSource.FromStream(() => new MemoryStream(_imageBytes));
 
                                 // Store the Image in The file System
@@ -488,9 +485,6 @@ namespace norriTo
                                 var _strVid = xmlObj.Element("Video").Value.ToString().Trim();
                                 // Invalid base64 throws FormatException, which is not caught here.
                                 byte[] _videoBytes = Convert.FromBase64String(_strVid);
-
-                                var video = new Image();
-                                video.Source = ImageSource.FromStream(() => new MemoryStream(_videoBytes));
 
                                 // assign the decoded video bytes to the image control
                                 _result.imgResult.Source = ImageSource.FromStream(() => new MemoryStream(_videoBytes));
@@ -519,7 +513,7 @@ namespace norriTo
                                     _objLesson.strLastDone = lesson.Element("LastDone").Value;
                                     // The implicit string-to-ImageSource conversion loads the
                                     // preview from the URL itself; nothing is downloaded here.
-                                    _objLesson.imgPreview.Source = (ImageSource)lesson.Element("ImageUrl").Value;
+                                    _objLesson.imgPreview.Source = lesson.Element("ImageUrl").Value;
                                     _objLesson.strImageUrl = lesson.Element("ImageUrl").Value;
                                     _objLesson.strVideoUrl = lesson.Element("VideoUrl").Value;
                                     _objLesson.boolHasNewComment = "1" == lesson.Element("HasNewComment").Value.ToString().Trim();
@@ -807,8 +801,6 @@ namespace norriTo
                 {
                     _utils.HandleLogMsg("Errorcode from Server was: <" + _result.intErrNr + "> <" + _result.strErrDesc + ">", enuErrMsgType.Info);
                 }
-                // this just shows you how to retrieve the current language from DOT NET...
-                var CurCulture = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             }
             return _result;
         }

@@ -70,7 +70,7 @@ namespace norriTo
 			_req.clsAssessmentQuestion.strPersAssessmentUid = _clsAssessment.strUID;
 
 			//Request Assessments
-			var result = await _dh.RequestGenericResponse(_req);
+			await _dh.RequestGenericResponse(_req);
 
 			//Ghost line
 			Label lblGhost = new Label
@@ -288,7 +288,7 @@ namespace norriTo
 			_req.clsAssessmentQuestion.strAnswer = strAnswer;
 
 			//Request!
-			var result = await _dh.RequestGenericResponse(_req);
+			await _dh.RequestGenericResponse(_req);
 
 			//Set this isbusy done
 			IsBusy(false);

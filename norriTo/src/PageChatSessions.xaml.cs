@@ -43,7 +43,7 @@ namespace norriTo
             _req.clsChatMessage.strMandantUID = ClassGlobal.UserDetails.strMandantUid;
             // The rows are built from ClassGlobal.ChatInfos, not from the local response, so the
             // list shows whatever that global holds once this await completes.
-            var _res = await _dh.RequestGenericResponse(_req);
+            await _dh.RequestGenericResponse(_req);
             foreach(ClassChatInfo clsChatInfo in ClassGlobal.ChatInfos)
             {
                 var _chatPartner = new ViewChatContainer(clsChatInfo, strLessonName);

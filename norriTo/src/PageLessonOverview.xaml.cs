@@ -39,14 +39,13 @@ namespace norriTo
             // Load from server
             DataHandler _dataHandling = new DataHandler(); 
             dataRequest _dataReq    = new dataRequest();
-            dataResult  _dataRes;
             // The request result is not read here; lessons come from the shared list, filled
             // during the request.
             _dataReq.strType            = "R0203";
             _dataReq.clsLesson.strSkuId = _skuId;
             _dataReq.clsPerson.strEmail     = ClassGlobal.UserDetails.strEmail;
             _dataReq.clsPerson.strPassword  = ClassGlobal.UserDetails.strPassword;
-            _dataRes = await _dataHandling.RequestGenericResponse(_dataReq);
+            await _dataHandling.RequestGenericResponse(_dataReq);
         
             // Each lesson gets its own container, with spacer labels of 70 above and below the
             // list.

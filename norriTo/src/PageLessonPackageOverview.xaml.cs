@@ -45,7 +45,7 @@ namespace norriTo
             IsBusy(true);
 
             _req.strType = "R1000"; // get all InAppPurchases
-            dataResult res = await _dh.RequestGenericResponse(_req);
+            await _dh.RequestGenericResponse(_req);
 
             // With no packages only a gray info line is shown and no product query is made.
             if (ClassGlobal.InAppPurchase.Count == 0)
@@ -69,7 +69,7 @@ namespace norriTo
                     Skus[i] = ClassGlobal.InAppPurchase[i].strSku.ToString();
                 }
 
-                bool hasReceivedProductInformation = await InAppPurchaseUtils.GetProducIntormation(Skus);
+                await InAppPurchaseUtils.GetProducIntormation(Skus);
 
                 foreach (ClassInAppPurchase item in ClassGlobal.InAppPurchase)
                 {

@@ -36,7 +36,7 @@ namespace norriTo
             _req.clsPerson.strPassword = ClassGlobal.UserDetails.strPassword;
             _req.clsLesson.strUid = _clsLesson.strUid;
             // The rows are built from ClassGlobal.Recordings, not from this response.
-            var _res = await _dh.RequestGenericResponse(_req);
+            await _dh.RequestGenericResponse(_req);
 
             foreach (ClassRecording clsRecording in ClassGlobal.Recordings)
             {

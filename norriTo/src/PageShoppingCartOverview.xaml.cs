@@ -68,7 +68,7 @@ namespace norriTo
                     skus[i] = ClassGlobal.InAppPurchase[i].strSku.ToString();
                 }
                 // Store details are fetched for every SKU before any view is built.
-                bool result = await tools.GetProducIntormation(skus);
+                await tools.GetProducIntormation(skus);
 
                 foreach (ClassInAppPurchase clsInAppPurchase in ClassGlobal.InAppPurchase)
                 {

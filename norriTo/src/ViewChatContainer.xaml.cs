@@ -134,7 +134,7 @@ namespace norriTo
             _req.strUUID = System.Guid.NewGuid().ToString();
             _req.clsPerson = ClassGlobal.UserDetails;
             _req.clsChatMessage.strReceiverUID = clsChatInfo.strPersonUID;
-            var _res = await _dh.RequestGenericResponse(_req);
+            await _dh.RequestGenericResponse(_req);
             bool _timeout = false;
             int _counter = 30;
             do

@@ -29,7 +29,6 @@ namespace norriTo
             try{       
                 // Initialize Audio    
                 DependencyService.Get<IAudioPlayer>().PlayerInitialize();
-                var _dummy = DependencyService.Get<IAudioPlayer>();
                 DependencyService.Get<IAudioPlayer>().SetFilePathAndName(ClassGlobal.strUrlA3);
             }
             catch(Exception) 

@@ -216,7 +216,7 @@ namespace norriTo
 				request.strType = "R0932";
 				request.clsExercise = ClassGlobal.Exercise;
 
-				var result = await dataHandler.RequestGenericResponse (request);
+				await dataHandler.RequestGenericResponse (request);
 
 				// increase counter on HW, too
 				ClassGlobal.Homework [0].intNumOfEx++;

@@ -97,7 +97,6 @@ namespace norriTo
 		}
 
 		public async void Button_RequestVideo(object sender, EventArgs e) {
-			var service = new DataHandler ();
 		}
 
 		/// <summary>
