@@ -4,7 +4,7 @@ using static norriTo.Tests.Phone;
 
 namespace norriTo.Tests
 {
-    /// <summary>Start and login (jobs 1 and 2).</summary>
+    /// <summary>Start and login.</summary>
     public class StartTests
     {
         [Fact]
